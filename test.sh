@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds every project, then runs all tests under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build example/Example.csproj
+dotnet build tests/Tests.csproj
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+MONO_IOMAP=all mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
