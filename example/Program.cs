@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using iTunesLib;
+using SevenZip;
 
 namespace Example
 {
@@ -11,6 +13,21 @@ namespace Example
         public static void Main(string[] args)
         {
             PlayerEvents();
+            ZipAndUnzip(args[0]);
+        }
+
+        // Compresses the folder into a zip archive, reports the archive's format and extracts it
+        // again into another folder.
+        private static void ZipAndUnzip(string folder)
+        {
+            string work = Path.Combine(Path.GetTempPath(), "Example-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(work);
+            string archive = Path.Combine(work, "folder.zip");
+            new ZipHelper().ZipDictory(folder, archive);
+            Console.WriteLine("zipped " + folder + " into " + archive + ", format " + ZipHelper.GetExtensionFormat(archive));
+            string extracted = Path.Combine(work, "extracted");
+            Console.WriteLine("extracted: " + ZipHelper.UnZip(archive, extracted) + ", "
+                + Directory.GetFiles(extracted, "*", SearchOption.AllDirectories).Length + " files in " + extracted);
         }
 
         // Subscribes to the player's events through the event interfaces, as a caller of the

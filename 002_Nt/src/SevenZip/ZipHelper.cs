@@ -267,6 +267,7 @@ namespace SevenZip
             sc.PreserveDirectoryRoot = this.HasCurrentDirectory;
             sc.CompressionLevel = this.Level;
             sc.CompressionMethod = this.Method;
+            sc.ArchiveFormat = this.Format;
             // An empty password is passed straight through to the compressor here. This overload
             // has no branch for it.
             sc.CompressDirectory(FolderToZip, ZipedFile, Password);
@@ -300,6 +301,7 @@ namespace SevenZip
                 sc.PreserveDirectoryRoot = this.HasCurrentDirectory;
                 sc.CompressionLevel = this.Level;
                 sc.CompressionMethod = this.Method;
+                sc.ArchiveFormat = this.Format;
                 sc.CompressionMode = CompressionMode.Create;
                 bool Compress = false;
 
@@ -370,6 +372,7 @@ namespace SevenZip
             SevenZipCompressor sc = new SevenZipCompressor();
             sc.CompressionLevel = this.Level;
             sc.CompressionMethod = this.Method;
+            sc.ArchiveFormat = this.Format;
             // An empty password selects plain compression, and any other value encrypts the single
             // file.
             if (PassWord != "")
