@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 dotnet build example/Example.csproj
 dotnet build tests/Tests.csproj
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
-MONO_IOMAP=all mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll
+MONO_IOMAP=all mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/Tests.dll -noshadow
