@@ -14,6 +14,24 @@ namespace Example
         {
             PlayerEvents();
             ZipAndUnzip(args[0]);
+            UploadToSite(args[1]);
+        }
+
+        // Sends the site an upload of the file with a cookie, through the web host stand-in, and
+        // prints the stored path and the cookies that came back.
+        private static void UploadToSite(string file)
+        {
+            // The Storage folders the site's web.config (Letter) and page use.
+            Directory.CreateDirectory("/tmp/NtExample/Storage/upload");
+            WebHost.Server server = WebHost.Server.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site"));
+            string contentType;
+            byte[] body = WebHost.Server.Form(Path.GetFileName(file), File.ReadAllBytes(file), out contentType);
+            WebHost.Reply reply = server.Process("POST", "Upload.ashx", "", body, contentType, "visits=4");
+            Console.WriteLine("stored: " + reply.Body + " (in /tmp/NtExample/Storage" + reply.Body + ")");
+            foreach (string cookie in reply.SetCookies)
+            {
+                Console.WriteLine("Set-Cookie: " + cookie);
+            }
         }
 
         // Compresses the folder into a zip archive, reports the archive's format and extracts it
