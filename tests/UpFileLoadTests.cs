@@ -5,9 +5,17 @@ using Xunit;
 namespace Tests
 {
     // The stored-file jobs, under the Letter of the tests' App.config.
-    public class UpFileLoadTests
+    public class UpFileLoadTests : System.IDisposable
     {
         private const string Storage = "/tmp/Nt.Tests/Storage/";
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Storage))
+            {
+                Directory.Delete(Storage, true);
+            }
+        }
 
         private static string Stored(string relative)
         {

@@ -90,8 +90,12 @@ namespace Tests
             iTunes.Player withoutConversion = new iTunes.Player(typeof(_IiTunesEvents));
             _IITConvertOperationStatusEvents_Event events = withoutConversion.EventInterface<_IITConvertOperationStatusEvents_Event>();
 
-            Assert.Throws<COMException>(() => events.OnConvertOperationCompleteEvent += () => { });
-            Assert.Throws<COMException>(() => events.OnConvertOperationCompleteEvent += () => { });
+            _IITConvertOperationStatusEvents_OnConvertOperationCompleteEventEventHandler handler = () => { };
+
+            // The second add looks the connection point up again instead of using a null one.
+            Assert.Throws<COMException>(() => events.OnConvertOperationCompleteEvent += handler);
+            Assert.Throws<COMException>(() => events.OnConvertOperationCompleteEvent += handler);
+            events.OnConvertOperationCompleteEvent -= handler;
             ((System.IDisposable)events).Dispose();
         }
     }
