@@ -47,10 +47,11 @@ namespace Tests
         }
 
         [Fact]
-        public void DeleteExeDRRemovesAFolderWithItsFiles()
+        public void DeleteExeDRRemovesAFolderWithItsFilesAndSubfolders()
         {
             Stored("tree/a.txt");
             Stored("tree/b.txt");
+            Stored("tree/sub/c.txt");
 
             UpFileLoad.DeleteExeDR(Storage + "tree");
             Assert.False(Directory.Exists(Storage + "tree"));

@@ -103,7 +103,10 @@ namespace Nt.Tool
                 FileSystemInfo[] fil = dir.GetFileSystemInfos();
                 for (int i = 0; i < fil.Length; i++)
                 {
-                    DeleteExeFile(file + "\\" + fil[i].Name);
+                    if (fil[i] is DirectoryInfo)
+                        DeleteExeDR(file + "\\" + fil[i].Name);
+                    else
+                        DeleteExeFile(file + "\\" + fil[i].Name);
                 }
                 dir.Delete();
             }
