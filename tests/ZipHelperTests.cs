@@ -141,7 +141,7 @@ namespace Tests
         public void FormatChoosesTheArchiveFormat()
         {
             new ZipHelper { Format = OutArchiveFormat.SevenZip }.ZipOneFile(In("Source", "a.txt"), In("a.7z"));
-            new ZipHelper().ZipOneFile(In("Source", "a.txt"), In("a.zip"));
+            new ZipHelper().ZipDictory(source, In("a.zip"));
 
             Assert.Equal(OutArchiveFormat.SevenZip, ZipHelper.GetExtensionFormat(In("a.7z")));
             Assert.Equal(OutArchiveFormat.Zip, ZipHelper.GetExtensionFormat(In("a.zip")));
