@@ -125,6 +125,11 @@ namespace Tests
 
             ZipHelper.UnZip(In("list.zip"), In("out"));
             Assert.Equal(new[] { "Sub/b.txt", "a.txt", "c.txt", "loose.txt" }, Files(In("out")));
+
+            // Files alone replace the archive, as folders do.
+            new ZipHelper().ZipFileOrDirectoryList(new[] { In("loose.txt") }, In("list.zip"));
+            ZipHelper.UnZip(In("list.zip"), In("again"));
+            Assert.Equal(new[] { "loose.txt" }, Files(In("again")));
         }
 
         [Fact]

@@ -332,10 +332,11 @@ namespace SevenZip
                         lst.Add(path);
                     }
                 }
-                // Append is forced before the loose files are written so they join whatever the
-                // directories already wrote. If no directory was present, the file list is the
-                // only content.
-                sc.CompressionMode = CompressionMode.Append;
+                // Append is set before the loose files are written so they join whatever the
+                // directories already wrote. If no directory was present, Create stays, and the
+                // file list is the only content.
+                if (Compress)
+                    sc.CompressionMode = CompressionMode.Append;
                 if (Password != "")
                     sc.CompressFilesEncrypted(ZipedFile, Password, lst.ToArray());
                 else
