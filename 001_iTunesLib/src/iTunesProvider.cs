@@ -3,7 +3,6 @@ namespace iTunesLib
     using System.Runtime.InteropServices;
     using System;
 
-#line 1 ".\_IiTunesEvents_SinkHelper.cs"
     /// <summary>
     /// Sink object advised on the player's connection point. ClassInterface None means no class
     /// interface is generated, so COM reaches this object only through _IiTunesEvents. FHidden
@@ -152,14 +151,8 @@ namespace iTunesLib
         }
     }
 
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
     internal sealed partial class _IiTunesEvents_EventProvider : iTunesLib._IiTunesEvents_Event, System.IDisposable
     {
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
         /// <summary>
         /// One entry for each active subscription across all ten events. It is null whenever
         /// m_ConnectionPoint is null.
@@ -193,9 +186,6 @@ namespace iTunesLib
             // which means before the first subscription or after the last one was removed.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnDatabaseChangedEvent
         public void add_OnDatabaseChangedEvent(iTunesLib._IiTunesEvents_OnDatabaseChangedEventEventHandler handler)
@@ -213,10 +203,6 @@ namespace iTunesLib
                 // One helper and one Advise per handler. Adding the same handler twice creates two
                 // sinks, and the handler then runs twice per event.
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 // Advise gives the helper to the player and returns the cookie that Unadvise needs
                 // later. If it throws, the helper never reaches the list, so there is nothing to
@@ -277,9 +263,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnPlayerPlayEvent
         public void add_OnPlayerPlayEvent(iTunesLib._IiTunesEvents_OnPlayerPlayEventEventHandler handler)
@@ -293,10 +276,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -338,9 +317,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnPlayerStopEvent
         public void add_OnPlayerStopEvent(iTunesLib._IiTunesEvents_OnPlayerStopEventEventHandler handler)
@@ -354,10 +330,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -397,9 +369,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnPlayerPlayingTrackChangedEvent
         public void add_OnPlayerPlayingTrackChangedEvent(iTunesLib._IiTunesEvents_OnPlayerPlayingTrackChangedEventEventHandler handler)
@@ -413,10 +382,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -457,9 +422,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnUserInterfaceEnabledEvent
         public void add_OnUserInterfaceEnabledEvent(iTunesLib._IiTunesEvents_OnUserInterfaceEnabledEventEventHandler handler)
@@ -473,10 +435,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -517,9 +475,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnCOMCallsDisabledEvent
         public void add_OnCOMCallsDisabledEvent(iTunesLib._IiTunesEvents_OnCOMCallsDisabledEventEventHandler handler)
@@ -533,10 +488,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -577,9 +528,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnCOMCallsEnabledEvent
         public void add_OnCOMCallsEnabledEvent(iTunesLib._IiTunesEvents_OnCOMCallsEnabledEventEventHandler handler)
@@ -593,10 +541,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -636,9 +580,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnQuittingEvent
         public void add_OnQuittingEvent(iTunesLib._IiTunesEvents_OnQuittingEventEventHandler handler)
@@ -652,10 +593,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -695,9 +632,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnAboutToPromptUserToQuitEvent
         public void add_OnAboutToPromptUserToQuitEvent(iTunesLib._IiTunesEvents_OnAboutToPromptUserToQuitEventEventHandler handler)
@@ -711,10 +645,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -755,9 +685,6 @@ namespace iTunesLib
                 }
             }
         }
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
 
         // Adds a new SinkHelper to the list of event receivers for _IiTunesEvents::OnSoundVolumeChangedEvent
         public void add_OnSoundVolumeChangedEvent(iTunesLib._IiTunesEvents_OnSoundVolumeChangedEventEventHandler handler)
@@ -771,10 +698,6 @@ namespace iTunesLib
                     Init();
                 }
                 iTunesLib._IiTunesEvents_SinkHelper helper = new iTunesLib._IiTunesEvents_SinkHelper();
-#line default
-
-#line 1 "._IiTunesEvents_EventProvider.cs"
-
                 int cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
@@ -829,9 +752,7 @@ namespace iTunesLib
             System.GC.SuppressFinalize(this);
         }
     }
-#line default
 
-#line 1 "._IITConvertOperationStatusEvents_SinkHelper.cs"
     /// <summary>
     /// Sink for conversion progress, built on the same pattern as the player event sink: one cookie
     /// plus one delegate per event, each checked for null before the call.
@@ -881,4 +802,3 @@ namespace iTunesLib
         }
     }
 }
-#line default
