@@ -23,17 +23,17 @@ namespace iTunesLib
     public interface _IiTunesEvents
     {
         [DispId(1)]
-        void OnDatabaseChangedEvent([In, MarshalAs(UnmanagedType.Struct)] object a, [In, MarshalAs(UnmanagedType.Struct)] object b);
+        void OnDatabaseChangedEvent([In, MarshalAs(UnmanagedType.Struct)] object deletedObjectIDs, [In, MarshalAs(UnmanagedType.Struct)] object changedObjectIDs);
         [DispId(2)]
-        void OnPlayerPlayEvent([In, MarshalAs(UnmanagedType.Struct)] object a);
+        void OnPlayerPlayEvent([In, MarshalAs(UnmanagedType.Struct)] object iTrack);
         [DispId(3)]
-        void OnPlayerStopEvent([In, MarshalAs(UnmanagedType.Struct)] object a);
+        void OnPlayerStopEvent([In, MarshalAs(UnmanagedType.Struct)] object iTrack);
         [DispId(4)]
-        void OnPlayerPlayingTrackChangedEvent([In, MarshalAs(UnmanagedType.Struct)] object a);
+        void OnPlayerPlayingTrackChangedEvent([In, MarshalAs(UnmanagedType.Struct)] object iTrack);
         [DispId(5)]
         void OnUserInterfaceEnabledEvent();
         [DispId(6)]
-        void OnCOMCallsDisabledEvent([In] iTunesLib.ITCOMDisabledReason a);
+        void OnCOMCallsDisabledEvent([In] iTunesLib.ITCOMDisabledReason reason);
         [DispId(7)]
         void OnCOMCallsEnabledEvent();
         [DispId(8)]
@@ -41,21 +41,21 @@ namespace iTunesLib
         [DispId(9)]
         void OnAboutToPromptUserToQuitEvent();
         [DispId(10)]
-        void OnSoundVolumeChangedEvent([In] int a);
+        void OnSoundVolumeChangedEvent([In] int newVolume);
     }
 
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnDatabaseChangedEventEventHandler(object a, object b);
+    public delegate void _IiTunesEvents_OnDatabaseChangedEventEventHandler(object deletedObjectIDs, object changedObjectIDs);
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnPlayerPlayEventEventHandler(object a);
+    public delegate void _IiTunesEvents_OnPlayerPlayEventEventHandler(object iTrack);
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnPlayerStopEventEventHandler(object a);
+    public delegate void _IiTunesEvents_OnPlayerStopEventEventHandler(object iTrack);
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnPlayerPlayingTrackChangedEventEventHandler(object a);
+    public delegate void _IiTunesEvents_OnPlayerPlayingTrackChangedEventEventHandler(object iTrack);
     [ComVisible(false)]
     public delegate void _IiTunesEvents_OnUserInterfaceEnabledEventEventHandler();
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnCOMCallsDisabledEventEventHandler(iTunesLib.ITCOMDisabledReason a);
+    public delegate void _IiTunesEvents_OnCOMCallsDisabledEventEventHandler(iTunesLib.ITCOMDisabledReason reason);
     [ComVisible(false)]
     public delegate void _IiTunesEvents_OnCOMCallsEnabledEventEventHandler();
     [ComVisible(false)]
@@ -63,7 +63,7 @@ namespace iTunesLib
     [ComVisible(false)]
     public delegate void _IiTunesEvents_OnAboutToPromptUserToQuitEventEventHandler();
     [ComVisible(false)]
-    public delegate void _IiTunesEvents_OnSoundVolumeChangedEventEventHandler(int a);
+    public delegate void _IiTunesEvents_OnSoundVolumeChangedEventEventHandler(int newVolume);
 
     /// <summary>
     /// The events of _IiTunesEvents as .NET events. The runtime reads ComEventInterface to create

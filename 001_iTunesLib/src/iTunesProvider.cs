@@ -54,41 +54,41 @@ namespace iTunesLib
 
         // Methods for _IiTunesEvents::OnDatabaseChangedEvent
 
-        public void OnDatabaseChangedEvent(object a, object b)
+        public void OnDatabaseChangedEvent(object deletedObjectIDs, object changedObjectIDs)
         {
             // Every advised helper receives every event of the interface, but each helper has only
             // one delegate set. For all other events this check turns the call into a no-op. An
             // exception thrown by the handler is not caught here and leaves this call.
             if (m_OnDatabaseChangedEventDelegate != null)
             {
-                m_OnDatabaseChangedEventDelegate(a, b);
+                m_OnDatabaseChangedEventDelegate(deletedObjectIDs, changedObjectIDs);
             }
         }
         // Methods for _IiTunesEvents::OnPlayerPlayEvent
 
-        public void OnPlayerPlayEvent(object a)
+        public void OnPlayerPlayEvent(object iTrack)
         {
             if (m_OnPlayerPlayEventDelegate != null)
             {
-                m_OnPlayerPlayEventDelegate(a);
+                m_OnPlayerPlayEventDelegate(iTrack);
             }
         }
         // Methods for _IiTunesEvents::OnPlayerStopEvent
 
-        public void OnPlayerStopEvent(object a)
+        public void OnPlayerStopEvent(object iTrack)
         {
             if (m_OnPlayerStopEventDelegate != null)
             {
-                m_OnPlayerStopEventDelegate(a);
+                m_OnPlayerStopEventDelegate(iTrack);
             }
         }
         // Methods for _IiTunesEvents::OnPlayerPlayingTrackChangedEvent
 
-        public void OnPlayerPlayingTrackChangedEvent(object a)
+        public void OnPlayerPlayingTrackChangedEvent(object iTrack)
         {
             if (m_OnPlayerPlayingTrackChangedEventDelegate != null)
             {
-                m_OnPlayerPlayingTrackChangedEventDelegate(a);
+                m_OnPlayerPlayingTrackChangedEventDelegate(iTrack);
             }
         }
         // Methods for _IiTunesEvents::OnUserInterfaceEnabledEvent
@@ -102,12 +102,12 @@ namespace iTunesLib
         }
         // Methods for _IiTunesEvents::OnCOMCallsDisabledEvent
 
-        public void OnCOMCallsDisabledEvent(iTunesLib.ITCOMDisabledReason a)
+        public void OnCOMCallsDisabledEvent(iTunesLib.ITCOMDisabledReason reason)
         {
             // The reason value reaches the handler unchanged.
             if (m_OnCOMCallsDisabledEventDelegate != null)
             {
-                m_OnCOMCallsDisabledEventDelegate(a);
+                m_OnCOMCallsDisabledEventDelegate(reason);
             }
         }
         // Methods for _IiTunesEvents::OnCOMCallsEnabledEvent
@@ -140,13 +140,13 @@ namespace iTunesLib
         }
         // Methods for _IiTunesEvents::OnSoundVolumeChangedEvent
 
-        public void OnSoundVolumeChangedEvent(int a)
+        public void OnSoundVolumeChangedEvent(int newVolume)
         {
             // There is no range check here, so whatever integer the player sends reaches the
             // handler.
             if (m_OnSoundVolumeChangedEventDelegate != null)
             {
-                m_OnSoundVolumeChangedEventDelegate(a);
+                m_OnSoundVolumeChangedEventDelegate(newVolume);
             }
         }
     }
