@@ -219,11 +219,11 @@ namespace iTunesLib
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint tmp = null;
             System.Guid tmpGuid;
-            // The bytes of 5C47A705-8E8A-45A1-9EED-71C993F0BF60. A failing lookup throws and leaves
-            // m_ConnectionPoint null, so the next add calls Init again.
-            tmpGuid = new System.Guid(new byte[] { 5, 167, 71, 92, 138, 142, 161, 69, 158, 237, 113, 201, 147, 240, 191, 96 });
+            // A failing lookup throws and leaves m_ConnectionPoint null, so the next add calls Init
+            // again.
+            tmpGuid = typeof(iTunesLib._IITConvertOperationStatusEvents).GUID;
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tmp));
+            m_ConnectionPoint = tmp;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 

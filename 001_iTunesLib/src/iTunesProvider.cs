@@ -174,13 +174,12 @@ namespace iTunesLib
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint tmp = null;
             System.Guid tmpGuid;
-            // The source interface ID is built from its 16 bytes in System.Guid byte order. The
-            // connection point is looked up by this ID alone.
-            tmpGuid = new System.Guid(new byte[] { 120, 235, 70, 88, 126, 49, 111, 75, 176, 195, 17, 238, 140, 143, 238, 242 });
+            // The connection point is looked up by the source interface's ID alone.
+            tmpGuid = typeof(iTunesLib._IiTunesEvents).GUID;
             // A failing HRESULT comes through as an exception. In that case m_ConnectionPoint
             // stays null and no list is created, so the next add calls Init again.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tmp);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tmp));
+            m_ConnectionPoint = tmp;
 
             // A fresh list each time Init runs. Init runs only while m_ConnectionPoint is null,
             // which means before the first subscription or after the last one was removed.
