@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.VisualBasic;
@@ -23,16 +22,12 @@ namespace Nt.Tool
             {
                 object[] Arguments = new object[] { relativePath };
                 bool[] copyBack = new bool[] { true };
-                if (copyBack[0])
-                {
-                    relativePath = (string)Conversions.ChangeType(RuntimeHelpers.GetObjectValue(Arguments[0]), typeof(string));
-                }
-                object shell = RuntimeHelpers.GetObjectValue(Interaction.CreateObject("shell.application", ""));
+                object shell = Interaction.CreateObject("shell.application", "");
                 object[] folderArguments = new object[] { (int)folderID };
-                folderItem = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(shell, null, "Namespace", folderArguments, null, null, null)), null, "ParseName", Arguments, null, null, copyBack));
+                folderItem = NewLateBinding.LateGet(NewLateBinding.LateGet(shell, null, "Namespace", folderArguments, null, null, null), null, "ParseName", Arguments, null, null, copyBack);
                 if (folderItem != null)
                 {
-                    link = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(folderItem, null, "GetLink", new object[0], null, null, null));
+                    link = NewLateBinding.LateGet(folderItem, null, "GetLink", new object[0], null, null, null);
                     if (link != null)
                     {
                         info = new LinkInfo();
@@ -42,7 +37,7 @@ namespace Nt.Tool
                         NewLateBinding.LateCall(link, null, "GetIconLocation", Arguments, null, null, copyBack, true);
                         if (copyBack[0])
                         {
-                            info.IconLocation = (string)Conversions.ChangeType(RuntimeHelpers.GetObjectValue(Arguments[0]), typeof(string));
+                            info.IconLocation = (string)Conversions.ChangeType(Arguments[0], typeof(string));
                         }
                         info.Description = Conversions.ToString(NewLateBinding.LateGet(link, null, "Description", new object[0], null, null, null));
                         info.Arguments = Conversions.ToString(NewLateBinding.LateGet(link, null, "Arguments", new object[0], null, null, null));
@@ -52,8 +47,6 @@ namespace Nt.Tool
             catch (Exception)
             {
             }
-            link = null;
-            folderItem = null;
             return info;
         }
 
