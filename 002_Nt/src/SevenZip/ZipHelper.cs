@@ -20,7 +20,8 @@ namespace SevenZip
             set { _format = value; }
         }
 
-        private CompressionLevel _level = CompressionLevel.Normal;/// <summary>
+        private CompressionLevel _level = CompressionLevel.Normal;
+        /// <summary>
         /// 压缩等级
         /// </summary>
         public CompressionLevel Level
@@ -29,7 +30,8 @@ namespace SevenZip
             set { _level = value; }
         }
 
-        private CompressionMethod _method = CompressionMethod.Default;/// <summary>
+        private CompressionMethod _method = CompressionMethod.Default;
+        /// <summary>
         /// 压缩方法
         /// </summary>
         public CompressionMethod Method
@@ -38,7 +40,8 @@ namespace SevenZip
             set { _method = value; }
         }
 
-        private bool _hasCurrentDirectory;/// <summary>
+        private bool _hasCurrentDirectory;
+        /// <summary>
         /// 当前文件及目录下的所有子目录与文件，保持当前目录下的所有目录层次
         /// 例如：当前文件目录及文件：
         /// a.txt
@@ -71,14 +74,14 @@ namespace SevenZip
             {
                 FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fs);
-                string temp = "";
+                string firstBytes = "";
                 try
                 {
                     // Each byte is turned into its decimal text and the two texts are joined, so
                     // first bytes 80 and 75 give "8075". No separator is added between the two
                     // values.
-                    temp = br.ReadByte().ToString();
-                    temp = temp + br.ReadByte().ToString();
+                    firstBytes = br.ReadByte().ToString();
+                    firstBytes = firstBytes + br.ReadByte().ToString();
 
                 }
                 catch { }
@@ -90,7 +93,7 @@ namespace SevenZip
 
                 // Only these six joined byte pairs are recognised. Any other leading bytes,
                 // including short or empty files, return BZip2.
-                switch (temp)
+                switch (firstBytes)
                 {
                     case "8075":
                         return OutArchiveFormat.Zip;
@@ -178,8 +181,7 @@ namespace SevenZip
                             // folder part stored in the entry.
                             if (ext.ArchiveFileData[i].FileName.ToLower() == files[j].ToLower())
                             {
-                                ArchiveFileInfo a = ext.ArchiveFileData[i];
-                                lst.Add(a.Index);
+                                lst.Add(ext.ArchiveFileData[i].Index);
                                 // Stopping at the first matching request adds each archive entry
                                 // at most once, even when the same name is requested twice.
                                 break;
@@ -219,8 +221,7 @@ namespace SevenZip
                         {
                             if (ext.ArchiveFileData[i].FileName.ToLower() == files[j].ToLower())
                             {
-                                ArchiveFileInfo a = ext.ArchiveFileData[i];
-                                lst.Add(a.Index);
+                                lst.Add(ext.ArchiveFileData[i].Index);
                                 break;
                             }
                         }
@@ -249,8 +250,7 @@ namespace SevenZip
             // The password-less form delegates with "" and reports true regardless of what the
             // inner call returned.
             ZipDictory(FolderToZip, ZipedFile, "");
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -271,8 +271,7 @@ namespace SevenZip
             // An empty password is passed straight through to the compressor here. This overload
             // has no branch for it.
             sc.CompressDirectory(FolderToZip, ZipedFile, Password);
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -282,8 +281,7 @@ namespace SevenZip
         /// <param name="ZipedFile">压缩包名称</param>
         public bool ZipFileOrDirectoryList(IList<string> files, string ZipedFile)
         {
-            bool result = ZipFileOrDirectoryList(files, ZipedFile, "");
-            return result;
+            return ZipFileOrDirectoryList(files, ZipedFile, "");
         }
 
         /// <summary>
@@ -345,8 +343,7 @@ namespace SevenZip
                 
             }
 
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -358,8 +355,7 @@ namespace SevenZip
         {
             // The password-less form delegates with "", which takes the unencrypted branch below.
             ZipOneFile(FileToZip, ZipedFile, "");
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -380,8 +376,7 @@ namespace SevenZip
                 sc.CompressFilesEncrypted(ZipedFile, PassWord, FileToZip);
             else
                 sc.CompressFiles(ZipedFile, FileToZip);
-            bool result = true;
-            return result;
+            return true;
         }
         #endregion
 

@@ -63,8 +63,8 @@ namespace Nt.Tool
         public static bool CheckPostedFile(string strFilePath)
         {
             bool flag;
-            string str = Path.GetExtension(strFilePath).ToLower();
-            if (((str != ".gif") && (str != ".jpg")) && ((str != ".png") && (str != ".bmp")))
+            string extension = Path.GetExtension(strFilePath).ToLower();
+            if (((extension != ".gif") && (extension != ".jpg")) && ((extension != ".png") && (extension != ".bmp")))
             {
                 flag = false;
             }
@@ -172,9 +172,7 @@ namespace Nt.Tool
         /// <param name="extension">格式</param>
         public static string GenerateFilename(string extension)
         {
-            string info;
-            info = System.Guid.NewGuid().ToString("N") + extension;
-            return info;
+            return System.Guid.NewGuid().ToString("N") + extension;
         }
         /// <summary>
         /// 获取文件绝对路径
@@ -209,28 +207,28 @@ namespace Nt.Tool
         /// <param name="width">缩略图宽度</param>
         public static string GetImagesThumbs(string str, int width)
         {
-            string str1;
+            string thumbsPath;
             if (width == 40)
             {
-                str1 = str.Replace("/images/", "/thumbs40/40_");
+                thumbsPath = str.Replace("/images/", "/thumbs40/40_");
             }
             else if (width == 60)
             {
-                str1 = str.Replace("/images/", "/thumbs60/60_");
+                thumbsPath = str.Replace("/images/", "/thumbs60/60_");
             }
             else if (width == 310)
             {
-                str1 = str.Replace("/images/", "/thumbs310/310_");
+                thumbsPath = str.Replace("/images/", "/thumbs310/310_");
             }
             else if (width == 410)
             {
-                str1 = str.Replace("/images/", "/thumbs410/410_");
+                thumbsPath = str.Replace("/images/", "/thumbs410/410_");
             }
             else
             {
-                str1 = str;
+                thumbsPath = str;
             }
-            return str1;
+            return thumbsPath;
         }
         /// <summary>
         /// 上传文件
